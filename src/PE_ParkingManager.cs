@@ -173,13 +173,13 @@ public class PE_ParkingManager : MonoBehaviour {
 
     public void StopCurrentLevel()
     {
-        if (CurrentLevel >= Levels.Length)         
+        if (CurrentLevel > Levels.Length)         
             return;      
 
         if (PlayerCar != null)
             Destroy(PlayerCar.gameObject);
 
-        Levels[CurrentLevel].ResetLevel();
+        Levels[CurrentLevel - 1].ResetLevel();
         ParkingTimer.SetActive(false);
     }
 
