@@ -23,7 +23,12 @@ static class Play
         if (toGame) Host.Wait(4);
     }
 
-    public static string Run(params string[] lines) => lines.Select(Host.Run).Last();
+    public static string Run(params string[] lines)
+    {
+        string screen = null;
+        foreach (var line in lines) screen = Host.Run(line);
+        return screen;
+    }
 
     /// <summary>Level selection, then level n's button, played until the level runs.</summary>
     public static void StartLevel(int n) =>
