@@ -69,7 +69,7 @@ public static class Host
         var shown = Enumerable.Range(0, canvas?.childCount ?? 0).Select(canvas.GetChild).Where(c => c.gameObject.activeSelf);
         var text = "screen: " + string.Join(",", shown.Select(c => c.name));
         var pm = Object.FindObjectOfType<PE_ParkingManager>();
-        return pm == null ? text : text + " | gold " + pm.GM.Gold + " | level " + pm.CurrentLevel;
+        return pm == null ? text : text + " | gold " + Object.FindObjectOfType<PE_GameManager>().Gold + " | level " + pm.CurrentLevel;
     }
 
     static GameObject Child(string name, GameObject parent = null, bool active = true)

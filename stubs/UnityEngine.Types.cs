@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading.Tasks;
 using StandIn;
 
 namespace UnityEngine
@@ -146,18 +145,9 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool done;
-        public string text, error;
         public bool isDone => done;
 
-        public WWW(string url)
-        {
-            Task.Run(async () =>
-            {
-                try { text = await client.GetStringAsync(url); }
-                catch (Exception e) { error = e.Message; }
-                done = true;
-            });
-        }
+        public WWW(string url) { client.GetAsync(url).ContinueWith(t => done = true); }
     }
 
     public static class Time

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using StandIn;
 
@@ -65,7 +66,7 @@ namespace UnityEngine
             }
             foreach (var (from, to) in map)
                 for (var t = from.GetType(); t != typeof(object); t = t.BaseType)
-                    foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    foreach (var f in t.GetFields(Engine.Members))
                         if (!f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(to, Remap(f.GetValue(from), map));
             var copy = (GameObject)map[root];
             copy.transform._parent = null;
@@ -100,7 +101,7 @@ namespace UnityEngine
         public Transform transform;
         public string tag = "Untagged";
         public int layer;
-        public bool activeSelf = true;
+        public bool activeSelf { get; private set; } = true;
         internal List<Component> components = new List<Component>();
         [NonSerialized] internal bool inScene, kept;
 
@@ -157,7 +158,7 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject;
+        public GameObject gameObject { get; internal set; }
         [NonSerialized] internal bool awoken, started;
 
         public override string name { get => gameObject.name; set => gameObject.name = value; }
@@ -242,13 +243,14 @@ namespace StandIn
     public static class Engine
     {
         public const float FrameTime = 1f / 60;
+        internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static bool loading;
         internal static int frameCount, pendingScene = -1;
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysPressed = new HashSet<KeyCode>();
         internal static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        static Dictionary<(Type, string), System.Reflection.MethodInfo> methods = new();
+        static Dictionary<(Type, string), MethodInfo> methods = new();
 
         /// <summary>Builds scene i (SceneManager's build index i).</summary>
         public static Action<int> BuildScene;
@@ -348,12 +350,12 @@ namespace StandIn
             if (!methods.TryGetValue(key, out var m))
             {
                 for (var t = c.GetType(); m == null && t != null; t = t.BaseType)
-                    m = t.GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                    m = t.GetMethod(name, Engine.Members);
                 methods[key] = m;
             }
             if (m == null || c.destroyed) return false;
             try { m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-            catch (System.Reflection.TargetInvocationException e) { Console.WriteLine(e.InnerException); }
+            catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); }
             return true;
         }
     }

@@ -1,14 +1,17 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class PushTests
 {
     [Fact]
-    public void RegistrationIdIsSentToTheHouseAdsServer()
+    public async Task RegistrationIdIsSentToTheHouseAdsServer()
     {
         var port = new TcpListener(IPAddress.Loopback, 0);
         port.Start();
@@ -26,9 +29,9 @@ public class PushTests
             Host.Wait(0.1f);
         }
         finally { vg_interstitial.houseadslink = saved; }
-        Assert.True(request.Wait(5000));
-        var sent = request.Result.Request;
-        request.Result.Response.Close();
+        var context = await request.WaitAsync(TimeSpan.FromSeconds(5));
+        var sent = context.Request;
+        context.Response.Close();
         Assert.Equal("/androidpush.php", sent.Url.AbsolutePath);
         Assert.True(Play.Logged("OnDeviceRegistered fired. registrationId -> " + sent.QueryString["savedevicecode"] + "\n"));
         Assert.Equal(vg_interstitial.GBundleId, sent.QueryString["bid"]);
