@@ -71,9 +71,8 @@ namespace UnityEngine
             var copy = (GameObject)map[root];
             copy.transform._parent = null;
             copy.name = root.name + "(Clone)";
-            var copies = gos.Select(g => (GameObject)map[g]).ToList();
-            copies.ForEach(g => { g.inScene = true; Engine.objects.Add(g); });
-            if (!Engine.loading && copy.activeSelf) Engine.Wake(copy.ActiveTree());
+            foreach (GameObject g in gos.Select(g => map[g])) { g.inScene = true; Engine.objects.Add(g); }
+            if (!Engine.loading) Engine.Wake(copy.ActiveTree());
             return (T)map[original];
         }
 
