@@ -1,7 +1,6 @@
 // Runs the program in-process, as `dotnet run --project example` does, one command at a time.
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
