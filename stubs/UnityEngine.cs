@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+            Engine.Active(Engine.objects).OfType<T>().ToArray();
 
         public static void DontDestroyOnLoad(Object o) => (o as GameObject ?? (o as Component)?.gameObject).kept = true;
 
@@ -125,7 +125,7 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+            (includeInactive ? Tree().SelectMany(g => g.components) : ActiveTree()).OfType<T>().ToArray();
         public bool CompareTag(string t) => tag == t;
 
         /// <summary>Activating gives Awake (once) and OnEnable; deactivating gives OnDisable and stops coroutines.</summary>
@@ -151,8 +151,7 @@ namespace UnityEngine
 
         internal List<GameObject> Tree() =>
             new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Tree())).ToList();
-        internal List<Component> ActiveTree() =>
-            Tree().Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList();
+        internal List<Component> ActiveTree() => Engine.Active(Tree());
     }
 
     public class Component : Object
@@ -284,7 +283,7 @@ namespace StandIn
             BuildScene(i);
             loading = false;
             Scene = i;
-            Wake(objects.Except(before).Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList());
+            Wake(Active(objects.Except(before)));
         }
 
         public static void Press(KeyCode k) => keysPressed.Add(k);
@@ -296,7 +295,7 @@ namespace StandIn
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             keysDown = keysPressed; keysPressed = new HashSet<KeyCode>();
-            var comps = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList();
+            var comps = Active(objects);
             foreach (var c in comps)
                 if (!c.started && Live(c)) { c.started = true; Call(c, "Start"); }
             foreach (var c in comps)
@@ -307,7 +306,11 @@ namespace StandIn
             if (pendingScene >= 0) { var i = pendingScene; pendingScene = -1; LoadScene(i); }
         }
 
-        static bool Live(Component c) => !c.destroyed && c.gameObject.activeInHierarchy && (c as Behaviour)?.enabled != false;
+        /// <summary>The components of those objects that are active in the hierarchy.</summary>
+        internal static List<Component> Active(IEnumerable<GameObject> gos) => gos.Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList();
+
+        static bool Enabled(Component c) => (c as Behaviour)?.enabled != false;
+        static bool Live(Component c) => !c.destroyed && c.gameObject.activeInHierarchy && Enabled(c);
 
         static bool Ready(Coroutine co) => co.routine.Current switch
         {
@@ -330,14 +333,14 @@ namespace StandIn
             foreach (var c in comps)
                 if (!c.awoken && !c.destroyed) { c.awoken = true; Call(c, "Awake"); }
             foreach (var c in comps)
-                if (!c.destroyed && (c as Behaviour)?.enabled != false) Call(c, "OnEnable");
+                if (!c.destroyed && Enabled(c)) Call(c, "OnEnable");
         }
 
         internal static void Sleep(List<Component> comps)
         {
             foreach (var c in comps)
             {
-                if (c.awoken && (c as Behaviour)?.enabled != false) Call(c, "OnDisable");
+                if (c.awoken && Enabled(c)) Call(c, "OnDisable");
                 coroutines.RemoveAll(co => co.owner == (object)c);
             }
         }
@@ -349,7 +352,7 @@ namespace StandIn
             if (!methods.TryGetValue(key, out var m))
             {
                 for (var t = c.GetType(); m == null && t != null; t = t.BaseType)
-                    m = t.GetMethod(name, Engine.Members);
+                    m = t.GetMethod(name, Members);
                 methods[key] = m;
             }
             if (m == null || c.destroyed) return false;
