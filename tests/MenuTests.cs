@@ -53,9 +53,7 @@ public class MenuTests
     [Fact]
     public void GarageFromTheLastLevelStopsIt()
     {
-        Play.Boot();
-        Play.Run("pref Game_LevelsUnlocked 2");
-        Play.StartLevel(2);
+        Play.StartLevelTwo();
         var pm = Play.PM;
         var car = pm.PlayerCar;
         Play.Run("drive L2_Return", "wait 1", "click ParkingManager PauseGame", "click GameManager GoToGarage", "wait 0.5");
@@ -68,9 +66,7 @@ public class MenuTests
     [Fact]
     public void KeyFFinishesTheLastLevelWithTheGameFinishedMenu()
     {
-        Play.Boot();
-        Play.Run("pref Game_LevelsUnlocked 2");
-        Play.StartLevel(2);
+        Play.StartLevelTwo();
         Play.Run("key F", "wait 1");
         Assert.True(Play.PM.Menu_GameFinished.activeSelf && Play.Logged("Sound: GameFinish"));
         Assert.True(Play.Logged("Analytics: Levels/GameFinished/Level amount: 2 1") && Play.Logged("Analytics: Levels/Finished/2 1"));

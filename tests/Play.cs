@@ -33,6 +33,14 @@ static class Play
     public static void StartLevel(int n) =>
         Run("click ParkingManager ShowLevelSelection", "click Level" + n + " LevelButtonPressed", "wait 1");
 
+    /// <summary>A new run into the game with level 2 unlocked, played until level 2 runs.</summary>
+    public static void StartLevelTwo()
+    {
+        Boot();
+        Run("pref Game_LevelsUnlocked 2");
+        StartLevel(2);
+    }
+
     public static PE_ParkingManager PM => Object.FindObjectOfType<PE_ParkingManager>();
     public static PE_GameManager GM => Object.FindObjectOfType<PE_GameManager>();
     public static ScreenFader Fader => Object.FindObjectOfType<ScreenFader>();

@@ -8,13 +8,6 @@ public class TruckTests
     static PE_Car Truck => Play.PM.Levels[1].StartCar;
     static BoxCollider[] Sides => Truck.Trailer.GetComponentsInChildren<BoxCollider>().Where(c => c.CompareTag("TrailerColliders")).ToArray();
 
-    static void StartLevelTwo()
-    {
-        Play.Boot();
-        Play.Run("pref Game_LevelsUnlocked 2");
-        Play.StartLevel(2);
-    }
-
     [Fact]
     public void LevelTwoStartsWithTheTruck()
     {
@@ -30,7 +23,7 @@ public class TruckTests
     [Fact]
     public void TruckHandsBackToThePlayerCar()
     {
-        StartLevelTwo();
+        Play.StartLevelTwo();
         foreach (var c in Sides) c.enabled = false;
         Play.Run("drive L2_Return", "wait 3.1");
         var car = Play.PM.PlayerCar;
@@ -44,7 +37,7 @@ public class TruckTests
     [Fact]
     public void PlayerCarIsLoadedOntoTheTrailerAndTheTruckFinishes()
     {
-        StartLevelTwo();
+        Play.StartLevelTwo();
         Play.Run("drive L2_Return", "wait 3.1", "drive L2_Load", "wait 3.1");
         var car = Play.PM.PlayerCar;
         var cargo = Play.PM.Levels[1].TempCarInTrailer;
@@ -70,7 +63,7 @@ public class TruckTests
     [Fact]
     public void RestartingLevelTwoPutsTheTruckAndTrailerBack()
     {
-        StartLevelTwo();
+        Play.StartLevelTwo();
         Vector3 truckAt = Truck.transform.position, trailerAt = Truck.Trailer.position;
         var joint = Truck.Trailer.GetComponent<ConfigurableJoint>();
         var body = joint.connectedBody;
