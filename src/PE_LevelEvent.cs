@@ -198,6 +198,7 @@ public class PE_LevelEvent : MonoBehaviour
     public void ResetLevelEvent()
     {
         InsideTrigger = false;
+        ParkTimer = 0;
         CurrentPlayerCar = null;
 
         if (Level.TempCarInTrailer != null)
@@ -268,7 +269,7 @@ public class PE_LevelEvent : MonoBehaviour
 
     /// <summary>
     /// The timer runs only while the car is under 0.25 m/s. Moving inside the trigger pauses it
-    /// without resetting it; only leaving the trigger or finishing resets it. Example: after 1.5 s
+    /// without resetting it; only leaving the trigger, finishing or a reset resets it. Example: after 1.5 s
     /// the fill is 0.5.
     /// </summary>
     void Update()

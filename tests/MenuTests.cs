@@ -36,6 +36,8 @@ public class MenuTests
         Assert.True(first == null);
         Assert.Equal(Play.Marker(1, 0).transform.position, pm.PlayerCar.transform.position);
         Assert.True(Play.Marker(1, 1).gameObject.activeSelf);
+        Play.Run("drive L1_Spot", "wait 2", "click ParkingManager RestartLevel", "wait 1", "drive L1_Spot", "wait 1.2");
+        Assert.True(Play.Marker(1, 1).gameObject.activeSelf);
 
         Play.Run("click ParkingManager NextLevel", "wait 1");
         Assert.Equal(2, pm.CurrentLevel);
