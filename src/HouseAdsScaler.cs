@@ -23,7 +23,7 @@ public class HouseAdsScaler : MonoBehaviour {
 	void Update () {
         // Each axis grows from its start scale by up to 0.1 and back. PingPong's cycle of 0.2 on
         // Time.time/6 gives a 1.2 s pulse.
-        TR.localScale = new Vector3((float)Mathf.PingPong(Time.time / 6.0f, 0.1f) + ls.x, (float)Mathf.PingPong(Time.time / 6.0f, 0.1f) + ls.y, (float)Mathf.PingPong(Time.time / 6.0f, 0.1f) + ls.z);
+        TR.localScale = new Vector3(Mathf.PingPong(Time.time / 6.0f, 0.1f) + ls.x, Mathf.PingPong(Time.time / 6.0f, 0.1f) + ls.y, Mathf.PingPong(Time.time / 6.0f, 0.1f) + ls.z);
     }
 	
 	
