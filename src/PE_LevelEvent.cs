@@ -105,7 +105,7 @@ public class PE_LevelEvent : MonoBehaviour
 
                 // SelectedCar must be a valid index into Garage.Cars. The prefab is loaded by that
                 // car's name.
-                GameObject TempCar = Instantiate((GameObject)Resources.Load(Level.GM.Garage.Cars[PlayerPrefs.GetInt("SelectedCar")].name, typeof(GameObject))) as GameObject;
+                GameObject TempCar = Instantiate((GameObject)Resources.Load(Level.GM.Garage.Cars[PlayerPrefs.GetInt("SelectedCar")].name, typeof(GameObject)));
                 TempCar.transform.position = CurrentPlayerCar.transform.position;
                 TempCar.transform.eulerAngles = CurrentPlayerCar.transform.eulerAngles;
                 TempCar.transform.parent = SetParent;

@@ -158,7 +158,7 @@ public class PE_ParkingManager : MonoBehaviour {
             Destroy(PlayerCar.gameObject);
 
         //Instantiate PlayerCar
-        GameObject TempCar = Instantiate((GameObject)Resources.Load(Garage.Cars[PlayerPrefs.GetInt("SelectedCar")].name, typeof(GameObject))) as GameObject;
+        GameObject TempCar = Instantiate((GameObject)Resources.Load(Garage.Cars[PlayerPrefs.GetInt("SelectedCar")].name, typeof(GameObject)));
         PlayerCar = TempCar.GetComponent<PE_Car>();
         PlayerCar.transform.position = Levels[index - 1].Spawn.transform.position;
         PlayerCar.transform.eulerAngles = Levels[index - 1].Spawn.transform.eulerAngles;
