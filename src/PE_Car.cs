@@ -131,9 +131,9 @@ public class PE_Car : MonoBehaviour {
 	{
 		// Only the first six hex digits are read, as R, G and B, and alpha is always 255.
 		// "FF0000FF" gives opaque red. Fewer than six characters throws.
-		byte A = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
-		byte B = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
-		byte C = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
-		return new Color32(A, B, C, 255);
+		byte R = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
+		byte G = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
+		byte B = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
+		return new Color32(R, G, B, 255);
 	}
 }
